@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FW;
 using UnityEngine.UI;
 using System.IO;
 

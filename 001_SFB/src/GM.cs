@@ -624,7 +624,7 @@ public class AskForInputObj {
     public AskForInputObj() {
 
     }
-    public AskForInputObj(string title,string msg, MsgCenter.VoidDelegate actOK, MsgCenter.VoidDelegate actCcl) {
+    public AskForInputObj(string title,string msg, MsgCenter.VoidDelegate actOK, MsgCenter.VoidDelegate actCcl = null) {
         Title = title;
         Msg = msg;
         ActOK = actOK;
@@ -735,7 +735,7 @@ public class WarningObject
     public System.Action okAct;
     public System.Action cclAct;
 
-    public void Change(string msg, System.Action actOK,System.Action actCcl)
+    public void Change(string msg, System.Action actOK = null,System.Action actCcl = null)
     {
         message = msg;
         okAct = actOK;

@@ -35,6 +35,6 @@ public class QuadBG : MonoBehaviour {
 
         float finalW = w;
         float finalH = h;
-        transform.localScale = transform.localScale.With(newX:finalW, newY:finalH);
+        transform.localScale = transform.localScale.With(x:finalW, y:finalH);
     }
 }

@@ -1,18 +1,13 @@
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using FW;
-using FW.UI;
 using System.Runtime.InteropServices;
 using SFB;
-using UnityEngine.Networking;
 using System.Text.RegularExpressions;
-using Ookii.Dialogs;
 using System.Linq;
 
 /// <summary>

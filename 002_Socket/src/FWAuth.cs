@@ -41,11 +41,11 @@ public class AuthObj
             FWStreamer.Save(Sys, pathNet);
         }
         // The local activation is read once here. Call RefreshLocal after it changes on disk.
-        AuthLocal = FWAuth.CheckSavedAuthLocal(SIDs, _pathLocalFolder);
+        AuthLocal = AlwaysIn.CheckSavedAuthLocal(SIDs, _pathLocalFolder);
     }
     public bool RefreshLocal()
     {
-        AuthLocal = FWAuth.CheckSavedAuthLocal(SoftwareIds, pathLocal);
+        AuthLocal = AlwaysIn.CheckSavedAuthLocal(SoftwareIds, pathLocal);
         return AuthLocal;
     }
     /// <summary>
