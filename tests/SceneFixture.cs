@@ -24,10 +24,34 @@ public class SceneFixture
         AtStart = Player.Show();
     }
 
+    /// <summary>Runs the commands, then returns what the screen shows.</summary>
+    public string Run(params string[] commands)
+    {
+        foreach (var c in commands) Player.Run(c);
+        return Player.Show();
+    }
+
+    /// <summary>Opens a file made for the test through the encoding choice and the file dialog.</summary>
+    public string Open(string name, string content, int encoding = 1)
+    {
+        string path = Path.Combine(Folder, name);
+        File.WriteAllText(path, content, new System.Text.UTF8Encoding(false));
+        Run("click Canvas/UI/grpTop/btnOpenSRT", "pick Canvas/PanelSelect/Dropdown " + encoding);
+        Dialogs.AnswerNext(path);
+        return Run("click Canvas/PanelSelect/btnOK", "wait 0.3");
+    }
+
+    /// <summary>Twelve short lines in a text file: more than the list's view holds.</summary>
+    public string OpenTwelve() =>
+        Open("twelve.txt", string.Join("\n\n", Enumerable.Range(1, 12).Select(i => "line " + i)));
+
     /// <summary>The text of the list's rows, in order.</summary>
     public static string[] Rows(string show) => show.Split('\n')
         .Where(l => l.Contains("/Content/UI_SrtUnit") && l.Contains("/txtContent: text "))
         .Select(l => l.Substring(l.IndexOf(": text ") + 8).TrimEnd('\r', '"')).ToArray();
+
+    public static string Line(string show, string path) => show.Split('\n')
+        .Where(l => l.StartsWith(path + ": ")).Select(l => l.Substring(path.Length + 2).TrimEnd('\r')).FirstOrDefault();
 
     public static string TextOf(string show, string path) => show.Split('\n')
         .Where(l => l.StartsWith(path + ": text ")).Select(l => l.Substring(path.Length + 8).TrimEnd('\r', '"')).FirstOrDefault();

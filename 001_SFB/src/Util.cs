@@ -247,7 +247,7 @@ public class Util
     public static float FloatFromTimeCodeLrc(string timeCode)
     {
         // Brackets are stripped. Only the first and last colon-separated fields are used, e.g.
-        // "[01:02.500]" gives 62.5 and "[01:02]" gives 62.
+        // "[01:02.500]" and "[01:02.50]" give 62.5 and "[01:02]" gives 62.
         float result = 0f;
         timeCode = timeCode.Replace("[", string.Empty);
         timeCode = timeCode.Replace("]", string.Empty);
@@ -260,7 +260,7 @@ public class Util
             {
                 Int32.TryParse(arrSMs[0], out int s);
                 Int32.TryParse(arrSMs[1], out int ms);
-                result = (m * 60) + s + ((float)ms / 1000);
+                result = (m * 60) + s + ((float)ms / (float)Math.Pow(10, arrSMs[1].Length));
             }
             else if (arrSMs.Length == 1)
             {
@@ -416,16 +416,19 @@ public class Util
     {
         List<SrtUnit> result = new List<SrtUnit>();
 
-        //findTime，所有时间数据
-        string findTime = @"[\d]+(\r|\n|\s)*\d{2}:\d{2}:\d{2},\d{3}[\s]*-->";
-        //reg，所有结构数据
-        string reg = @"(?<order>[\d]+)(\r|\n|\s)*(?<start>\d{2}:\d{2}:\d{2},\d{3})[\s]*-->[\s]*(?<end>\d{2}:\d{2}:\d{2},\d{3})\s*(?<content>(.(?!" + findTime + "))*.)";
         string findTimeLrc = @"\[\d{2}:\d{2}(.\d{2})?\]";
-        string regLrc = @"(\[\d{2}:\d{2}(.\d{2})?\])(?<content>(.(?!" + findTimeLrc + "))*.)";
-        foreach (Match c in new Regex(@"\[\d{2}:\d{2}(.\d{2})?\]\[\d{2}:\d{2}(.\d{2})?\]").Matches(fileContent))
+        // One or more time tags, then the rest of that line as the text.
+        string regLrc = @"(?<times>(" + findTimeLrc + ")+)(?<content>.*)";
+        foreach (Match c in new Regex(regLrc).Matches(fileContent))
         {
-            Debug.Log(c.Value);
+            // Each tag gives its own unit with the line's text, e.g. "[00:01][00:09]hi" gives two.
+            string content = c.Groups["content"].Value.Trim();
+            foreach (float time in BreakTimeCodesForLrc(c.Groups["times"].Value))
+            {
+                result.Add(new SrtUnit(0, time, 0, content));
+            }
         }
+        // Sorting numbers the units, and each gets an end 0.051 s after its start.
         result.SortAndResetOrders();
         return result;
     }

@@ -175,6 +175,7 @@ public class Player
         if (slider != null) parts.Add("slider " + slider.value.ToString("0.###", CultureInfo.InvariantCulture));
         var image = t.GetComponent<Image>();
         if (t.GetComponent<Button>() != null) parts.Add("button");
+        if (image?.sprite != null && image.enabled) parts.Add("sprite " + image.sprite.name);
         if (image != null && image.enabled && (image.fillAmount < 1 || image.color != Color.white))
             parts.Add($"image fill {image.fillAmount.ToString("0.###", CultureInfo.InvariantCulture)} colour {image.color}");
         var raw = t.GetComponent<RawImage>();
@@ -184,6 +185,9 @@ public class Player
             var r = (RectTransform)t;
             parts.Add(string.Format(CultureInfo.InvariantCulture, "anchors {0:0.###}-{1:0.###}", r.anchorMin.x, r.anchorMax.x));
         }
+        var bar = t.GetComponent<UI_ScrollerBar>();
+        if (bar?.rectHandler != null)
+            parts.Add(string.Format(CultureInfo.InvariantCulture, "handle {0:0.###}-{1:0.###}", bar.rectHandler.anchorMin.y, bar.rectHandler.anchorMax.y));
         if (parts.Count > 0) sb.AppendLine(path + ": " + string.Join(" | ", parts));
         var seen = new Dictionary<string, int>();
         for (int i = 0; i < t.childCount; i++)

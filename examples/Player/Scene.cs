@@ -9,7 +9,8 @@ using UnityEngine.UI;
 /// The scene the scripts look up, built from the layout below: each line is a path, the
 /// components added there, "field=path" links for public fields, and "@x0,y0,x1,y1" anchors in
 /// the parent. A path may come twice; its components are added in line order, and that order is
-/// the order in which Start runs. A name ending in "!" starts inactive.
+/// the order in which Start runs: PanelAbout binds to PanelRegisterShowEvt before PanelRegister does,
+/// so that opening the register panel from the about panel pops the about panel, not the new one. A name ending in "!" starts inactive.
 /// </summary>
 public static class Scene
 {
@@ -61,6 +62,14 @@ public static class Scene
         "Canvas/UI/btnF: Image Animator UI_BtnF @0.35,0.01,0.65,0.09",
         "Canvas/UI/GMLog: InputField @0,0.17,1,0.18",
         "Canvas/UI: UIs",
+        "Canvas/PanelAbout: Image PanelAbout @0.05,0.2,0.95,0.8",
+        "Canvas/PanelAbout/imgLight: Image",
+        "Canvas/PanelAbout/txtAuth: Text",
+        "Canvas/PanelAbout/btnAuth: Image Button",
+        "Canvas/PanelAbout/txtWeb: Text Button",
+        "Canvas/PanelAbout/imgQR: Image",
+        "Canvas/PanelAbout/sldVolumn: Slider",
+        "Canvas/PanelAbout/btnCcl: Image Button",
         "Canvas/PanelRegister: Image PanelRegister @0.05,0.3,0.95,0.7",
         "Canvas/PanelRegister/txtKeyWord: Text",
         "Canvas/PanelRegister/btnID: Image Button",
@@ -100,14 +109,6 @@ public static class Scene
         "Canvas/PanelWarning/txtMsg: Text",
         "Canvas/PanelWarning/btnOK: Image Button",
         "Canvas/PanelWarning/btnCcl: Image Button",
-        "Canvas/PanelAbout: Image PanelAbout @0.05,0.2,0.95,0.8",
-        "Canvas/PanelAbout/imgLight: Image",
-        "Canvas/PanelAbout/txtAuth: Text",
-        "Canvas/PanelAbout/btnAuth: Image Button",
-        "Canvas/PanelAbout/txtWeb: Text Button",
-        "Canvas/PanelAbout/imgQR: Image",
-        "Canvas/PanelAbout/sldVolumn: Slider",
-        "Canvas/PanelAbout/btnCcl: Image Button",
         "Canvas/PanelSrtUnitEditor: Image PanelSrtUnitEditor @0.05,0.3,0.95,0.7",
         "Canvas/PanelSrtUnitEditor/imgTitle: Image",
         "Canvas/PanelSrtUnitEditor/imgTitle/Text: Text",
