@@ -41,9 +41,10 @@ public class SceneFixture
         return Run("click Canvas/PanelSelect/btnOK", "wait 0.3");
     }
 
-    /// <summary>Twelve short lines in a text file: more than the list's view holds.</summary>
+    /// <summary>Twelve short lines in a text file: more than the list's view holds. As on Windows, a
+    /// blank line is CR LF CR LF.</summary>
     public string OpenTwelve() =>
-        Open("twelve.txt", string.Join("\n\n", Enumerable.Range(1, 12).Select(i => "line " + i)));
+        Open("twelve.txt", string.Join("\r\n\r\n", Enumerable.Range(1, 12).Select(i => "line " + i)));
 
     /// <summary>The text of the list's rows, in order.</summary>
     public static string[] Rows(string show) => show.Split('\n')
