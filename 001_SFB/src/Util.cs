@@ -145,6 +145,8 @@ public class Util
             {
                 machineID = FWStreamer.Load<Holder>(Strings.holderPath).HJKLIJDUIF;
             }
+            // Keys are checked against the holder file's ID, so the register panel shows it.
+            MsgCenter.RaiseGUIDChangeEvt(machineID);
         }
         else
         {

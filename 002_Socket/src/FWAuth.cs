@@ -98,7 +98,9 @@ public class AuthObj
     }
     public void ChkLog(string time, Action<string> action)// 检查网络版验证
     {
-        HttpWebRequest req = (HttpWebRequest)WebRequest.Create($"https://auth.example/SVR/initlog.php");
+        // FW_AUTH_SERVER points the check at another licence server, e.g. "http://127.0.0.1:8765".
+        string server = Environment.GetEnvironmentVariable("FW_AUTH_SERVER") ?? "https://auth.example";
+        HttpWebRequest req = (HttpWebRequest)WebRequest.Create($"{server}/SVR/initlog.php");
         req.Method = "post";
         req.ContentType = "application/x-www-form-urlencoded";
         // The time sent is the caller's value. UseChk passes the previous check time, not the

@@ -67,7 +67,7 @@ public static class Scene
         "Canvas/PanelAbout/txtAuth: Text",
         "Canvas/PanelAbout/btnAuth: Image Button",
         "Canvas/PanelAbout/txtWeb: Text Button",
-        "Canvas/PanelAbout/imgQR: Image",
+        "Canvas/PanelAbout/imgQR!: Image",
         "Canvas/PanelAbout/sldVolumn: Slider",
         "Canvas/PanelAbout/btnCcl: Image Button",
         "Canvas/PanelRegister: Image PanelRegister @0.05,0.3,0.95,0.7",

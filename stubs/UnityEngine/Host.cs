@@ -90,8 +90,10 @@ namespace UnityEngine
                     Send(b, "Start");
                 }
             }
-            foreach (var b in behaviours.ToList())
-                if (b.started && b.isActiveAndEnabled) Send(b, "Update");
+            // Only what was active as the pass began is updated: a panel shown by an earlier
+            // Update gets its first Update in the next frame.
+            foreach (var b in behaviours.Where(b => b.started && b.isActiveAndEnabled).ToList())
+                if (b.isActiveAndEnabled) Send(b, "Update");
             foreach (var b in behaviours.ToList())
                 if (b.gameObject.activeInHierarchy) foreach (var co in b.coroutines.ToList()) co.Tick();
             FlushDestroy();
