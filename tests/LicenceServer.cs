@@ -12,9 +12,7 @@ public class LicenceServer : IDisposable
 
     public LicenceServer()
     {
-        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-        while (!File.Exists(Path.Combine(dir.FullName, "All.slnx"))) dir = dir.Parent;
-        process = Process.Start(new ProcessStartInfo("python3", $"\"{Path.Combine(dir.FullName, "stubs", "licence_server.py")}\" 0")
+        process = Process.Start(new ProcessStartInfo("python3", $"\"{Path.Combine(Repo.Root, "stubs", "licence_server.py")}\" 0")
         {
             UseShellExecute = false, RedirectStandardOutput = true,
         });

@@ -7,7 +7,7 @@ public class QuitTests
     /// <summary>Runs the player program, as a user starts it, on typed commands.</summary>
     static string RunPlayer(string folder, params string[] commands)
     {
-        var exe = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Player.exe");
+        var exe = Path.Combine(Repo.Bin, "Player.exe");
         var start = new ProcessStartInfo("mono", $"\"{exe}\" \"{Path.Combine(folder, "data")}\" \"{Path.Combine(folder, "user")}\"")
         {
             UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,

@@ -58,5 +58,21 @@ public class SceneFixture
         .Where(l => l.StartsWith(path + ": text ")).Select(l => l.Substring(path.Length + 8).TrimEnd('\r', '"')).FirstOrDefault();
 }
 
+/// <summary>Where the tests' build output and the repository are.</summary>
+public static class Repo
+{
+    public static string Bin => Path.GetDirectoryName(typeof(Repo).Assembly.Location);
+
+    public static string Root
+    {
+        get
+        {
+            var dir = new DirectoryInfo(Bin);
+            while (!File.Exists(Path.Combine(dir.FullName, "All.slnx"))) dir = dir.Parent;
+            return dir.FullName;
+        }
+    }
+}
+
 [CollectionDefinition("scene")]
 public class SceneCollection : ICollectionFixture<SceneFixture> { }

@@ -35,9 +35,12 @@ public class FWMySQL
      
     public FWMySQL(string mySqlPwd)
     {
-        connectionStr = "Server=203.0.113.10;port=3306;Database=bbs_velvivik_fun;UserID=bbs_velvivik_fun;Password=" + mySqlPwd + ";CharSet=utf8;";
+        // FW_MYSQL_SERVER and FW_PACKS_URL point at another server and pack list, e.g. "127.0.0.1"
+        // and "file:///srv/json/prodInclude.json".
+        string server = Environment.GetEnvironmentVariable("FW_MYSQL_SERVER") ?? "203.0.113.10";
+        connectionStr = "Server=" + server + ";port=3306;Database=bbs_velvivik_fun;UserID=bbs_velvivik_fun;Password=" + mySqlPwd + ";CharSet=utf8;";
         DictPacks = new Dictionary<string, string[]>();
-        string jsonStr = FWUtil.ReadWebCtnt("https://downloads.example/json/prodInclude.json");
+        string jsonStr = FWUtil.ReadWebCtnt(Environment.GetEnvironmentVariable("FW_PACKS_URL") ?? "https://downloads.example/json/prodInclude.json");
 
         var jObject = JObject.Parse(jsonStr);
 
