@@ -97,9 +97,12 @@ public class AccountTests : IClassFixture<DbFixture>
         Assert.Equal(new[] { TokenType.AEPlugin, TokenType.Tool, TokenType.Game, TokenType.none }, names.Select(n => types[n]).ToArray());
         var prices = db.GetAllProductPrice("price");
         Assert.Equal("12", prices[names[2] + "id"]);
-        db.MassQuerySet("DELETE FROM my_products WHERE litname = '" + names[0] + "'", "UPDATE my_products SET price = '99' WHERE litname = '" + names[1] + "'");
-        Assert.False(db.GetTokenTypes().ContainsKey(names[0]));
-        Assert.Equal("99", db.GetValFromMySQL("my_products", "litname", names[1], "price"));
+        db.SetValFromMySQL("my_products", "litname", names[1], "token", "Retired");
+        db.MassQuerySet("UPDATE my_products SET price = '0' WHERE token = 'Retired'", "DELETE FROM my_products WHERE token = 'Retired' AND price = '0'");
+        Assert.False(db.GetTokenTypes().ContainsKey(names[1]));
+        Assert.True(db.GetTokenTypes().ContainsKey(names[0]));
+        foreach (var name in names) db.SetValFromMySQL("my_products", "litname", name, "token", "Retired");
+        db.MassQuerySet("DELETE FROM my_products WHERE token = 'Retired'");
     }
 
     [Fact]
