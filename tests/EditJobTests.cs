@@ -90,6 +90,13 @@ public class EditJobTests
         Assert.NotNull(SceneFixture.Line(show, "Canvas/PanelRegister/btnID/txtID"));
         scene.Run("click Canvas/PanelRegister/btnCcl");
         Assert.False(Directory.Exists(Path.Combine(scene.Folder, "user", "VelviVikSave")));
+
+        // The licence check comes before the check for lines, so an empty list also gets the panel.
+        scene.Open("no-lines.srt", "");
+        show = scene.Run("click Canvas/PanelSelect/btnCcl", "click Canvas/UI/grpMiddleBtns/btnSave");
+        Assert.NotNull(SceneFixture.Line(show, "Canvas/PanelRegister/btnID/txtID"));
+        Assert.Null(SceneFixture.Line(show, "Canvas/PanelWarning/txtMsg"));
+        scene.Run("click Canvas/PanelRegister/btnCcl");
         Assert.Empty(GM.ins.panelStack);
     }
 
