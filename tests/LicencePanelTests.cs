@@ -31,12 +31,8 @@ public class LicencePanelTests : IClassFixture<LicenceServer>
         scene.Run("click Canvas/PanelWarning/btnOK");
 
         // No browser here: the shop page's Process.Start throws, the engine logs it, the panel stays.
-        var log = new StringWriter();
-        var err = Console.Error;
-        Console.SetError(log);
-        try { show = scene.Run("click Canvas/imgLogo"); }
-        finally { Console.SetError(err); }
-        Assert.Contains("Win32Exception", log.ToString());
+        show = scene.RunLogged(out string log, "click Canvas/imgLogo");
+        Assert.Contains("Win32Exception", log);
         Assert.NotNull(SceneFixture.Line(show, "Canvas/PanelRegister/btnID/txtID"));
 
         show = scene.Run("click Canvas/PanelRegister/btnLogin");

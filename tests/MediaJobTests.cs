@@ -85,12 +85,8 @@ public class MediaJobTests
     public void TheFileNameStartsExplorerWhichThisMachineLacks()
     {
         scene.Open("shown.srt", "1\n00:00:01,000 --> 00:00:02,000\nx\n");
-        var log = new StringWriter();
-        var err = Console.Error;
-        Console.SetError(log);
-        try { scene.Run("click Canvas/UI/grpTop/imgBGFileName"); }
-        finally { Console.SetError(err); }
-        Assert.Contains("Win32Exception", log.ToString());
+        scene.RunLogged(out string log, "click Canvas/UI/grpTop/imgBGFileName");
+        Assert.Contains("Win32Exception", log);
         Assert.Equal(FileIn("shown.srt"), GM.CurSrtPath);
     }
 }

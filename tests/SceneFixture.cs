@@ -31,6 +31,20 @@ public class SceneFixture
         return Player.Show();
     }
 
+    /// <summary>Runs the commands with the engine's log (standard error) caught.</summary>
+    public string RunLogged(out string log, params string[] commands)
+    {
+        var caught = new StringWriter();
+        var err = Console.Error;
+        Console.SetError(caught);
+        try { return Run(commands); }
+        finally
+        {
+            Console.SetError(err);
+            log = caught.ToString();
+        }
+    }
+
     /// <summary>Opens a file made for the test through the encoding choice and the file dialog.</summary>
     public string Open(string name, string content, int encoding = 1)
     {
