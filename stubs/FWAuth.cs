@@ -1,13 +1,17 @@
 // Stand-in for FWAuth, the licence class of the maker's FW library. Its key scheme is in none of
-// these files and can't be had, so this stand-in keeps the check in force: no hardware serial is
-// read here, and every key is refused.
+// these files and can't be had, so this stand-in keeps the check in force: every key is refused.
+// The machine's ID is the one Linux keeps in /etc/machine-id.
 public static class FWAuth
 {
-    /// <summary>No hardware serial on these machines: isNull is true and only the suffix comes back.</summary>
+    /// <summary>
+    /// This machine's ID from /etc/machine-id, upper-cased as Guid() gives its IDs, followed by the
+    /// suffix. Where the machine has no such ID, isNull is true and only the suffix comes back.
+    /// </summary>
     public static string GetId(string suffix, out bool isNull)
     {
-        isNull = true;
-        return suffix;
+        string id = System.IO.File.Exists("/etc/machine-id") ? System.IO.File.ReadAllText("/etc/machine-id").Trim().ToUpperInvariant() : "";
+        isNull = id.Length == 0;
+        return id + suffix;
     }
 
     public static string Guid()

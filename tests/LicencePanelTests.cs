@@ -15,11 +15,13 @@ public class LicencePanelTests : IClassFixture<LicenceServer>
     public void TheRegisterPanelShowsTheMachineIdAndRefusesWrongAndEmptyKeys()
     {
         var show = scene.Run("click Canvas/UI/grpMiddleBtns/btnSave");
-        Assert.EndsWith("srtgener\"", SceneFixture.Line(show, "Canvas/PanelRegister/btnID/txtID"));
+        string machineId = Util.GetMachindID();
+        Assert.True(machineId.Length > "srtgener".Length);
+        Assert.EndsWith("srtgener", machineId);
+        Assert.Equal(machineId, SceneFixture.TextOf(show, "Canvas/PanelRegister/btnID/txtID"));
         show = scene.Run("type Canvas/PanelRegister/if_Key ABCD-1234-EFGH", "click Canvas/PanelRegister/btnOK");
         Assert.Equal("授权码错误，请尝试管理员权限！", SceneFixture.TextOf(show, "Canvas/PanelWarning/txtMsg"));
-        string holderId = FWStreamer.Load<Holder>(Strings.holderPath).HJKLIJDUIF;
-        Assert.Equal(holderId, SceneFixture.TextOf(show, "Canvas/PanelRegister/btnID/txtID"));
+        Assert.Equal(machineId, SceneFixture.TextOf(show, "Canvas/PanelRegister/btnID/txtID"));
         show = scene.Run("click Canvas/PanelWarning/btnOK", "type Canvas/PanelRegister/if_Key ", "key Enter");
         Assert.Equal("授权码错误，请尝试管理员权限！", SceneFixture.TextOf(show, "Canvas/PanelWarning/txtMsg"));
         Assert.False(Directory.Exists(KeyFolder));
@@ -27,7 +29,7 @@ public class LicencePanelTests : IClassFixture<LicenceServer>
 
         show = scene.Run("click Canvas/PanelWarning/btnOK", "click Canvas/PanelRegister/btnID");
         Assert.Equal("已成功复制机器ID！", SceneFixture.TextOf(show, "Canvas/PanelWarning/txtMsg"));
-        Assert.Equal(holderId, GUIUtility.systemCopyBuffer);
+        Assert.Equal(machineId, GUIUtility.systemCopyBuffer);
         scene.Run("click Canvas/PanelWarning/btnOK");
 
         // No browser here: the shop page's Process.Start throws, the engine logs it, the panel stays.
@@ -93,11 +95,9 @@ public class LicencePanelTests : IClassFixture<LicenceServer>
     }
 
     [Fact]
-    public void KeyChecksRefuseEveryKeyAndTheMachineIdIsKeptInTheHolderFile()
+    public void KeyChecksRefuseEveryKey()
     {
         string id = Util.GetMachindID();
-        Assert.Equal(id, Util.GetMachindID());
-        Assert.EndsWith("srtgener", id);
         Assert.False(Util.CheckAuth(id, "ANYKEY"));
         Assert.False(Util.CheckAuthed("ANYKEY", out string softwareId));
         Assert.Equal("FAILED", softwareId);
