@@ -47,6 +47,24 @@ public class AccountTests : IClassFixture<DbFixture>
     }
 
     [Fact]
+    public void AFailedStepLeavesNoHalfAccountAndNoOpenConnection()
+    {
+        int Connections() => int.Parse(db.GetValFromMySQL("information_schema.PROCESSLIST", "USER", "bbs_velvivik_fun", "COUNT(*)"));
+        string[] names = { DbFixture.Unique("h"), DbFixture.Unique("h"), DbFixture.Unique("h") };
+        int before = Connections();
+        // No app name: the register-info row refuses it after the member rows went in.
+        foreach (var name in names)
+        {
+            Assert.Equal(-1, db.AddUser(name, "secret123", name + "@qq.com", null, out string failed));
+            Assert.StartsWith("5:", failed);
+            Assert.Equal("", db.GetValFromMySQL("pre_ucenter_members", "username", name, "uid"));
+        }
+        Assert.InRange(Connections() - before, 0, 1);
+        Assert.True(db.AddUser(names[0], "secret123", names[0] + "@qq.com", "tests", out string msg) > 0);
+        Assert.Equal("注册成功", msg);
+    }
+
+    [Fact]
     public void LoginAndLookUpByNameOrEmail()
     {
         var user = NewUser("right-pw");

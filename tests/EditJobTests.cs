@@ -91,6 +91,12 @@ public class EditJobTests
         scene.Run("click Canvas/PanelRegister/btnCcl");
         Assert.False(Directory.Exists(Path.Combine(scene.Folder, "user", "VelviVikSave")));
 
+        // Over an open prompt the register panel stacks on top, and the hidden about panel pops nothing.
+        scene.Run("click Canvas/UI/grpMiddleBtns/btnOffset", "hold LeftControl", "key S", "release LeftControl");
+        Assert.Equal(new[] { "PanelRegister", "PanelInput" }, GM.ins.panelStack.Select(p => p.GetType().Name));
+        scene.Run("click Canvas/PanelRegister/btnCcl", "click Canvas/PanelInput/btnCcl");
+        Assert.Empty(GM.ins.panelStack);
+
         // The licence check comes before the check for lines, so an empty list also gets the panel.
         scene.Open("no-lines.srt", "");
         show = scene.Run("click Canvas/PanelSelect/btnCcl", "click Canvas/UI/grpMiddleBtns/btnSave");

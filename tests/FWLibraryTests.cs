@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Xunit;
 
@@ -23,6 +24,11 @@ public class FWLibraryTests
         Assert.Equal("", FWStreamer.ReadFileFromPath(Path.Combine(folder, "none.txt"), Encoding.UTF8));
         Assert.True(Streamer.WriteFileToPath(Path.Combine(folder, "out2") + "/", "x", "s.srt"));
         Assert.Equal("x", Streamer.ReadFileFromPath(Path.Combine(folder, "out2", "s.srt"), Encoding.UTF8));
+        // A folder without a trailing separator, and a name with a leading one, still meet.
+        Assert.True(FWStreamer.WriteFileToPath(Path.Combine(folder, "out3"), "y", "u.txt"));
+        Assert.True(FWStreamer.WriteFileToPath(Path.Combine(folder, "out3"), "z", "/v.txt"));
+        Assert.True(Streamer.WriteFileToPath(Path.Combine(folder, "out3"), "w", "s.srt"));
+        Assert.Equal(new[] { "s.srt", "u.txt", "v.txt" }, Directory.GetFiles(Path.Combine(folder, "out3")).Select(Path.GetFileName).OrderBy(n => n));
     }
 
     [Fact]
@@ -43,7 +49,7 @@ public class FWLibraryTests
         Assert.False(File.Exists(file + ".proback"));
 
         Assert.Equal("héllo", FWUtil.ReadWebCtnt(new Uri(file).AbsoluteUri).Trim());
-        Assert.Contains("enc.txt2", FWUtil.ReadWebCtnt(new Uri(file + "2").AbsoluteUri));
+        Assert.Null(FWUtil.ReadWebCtnt(new Uri(file + "2").AbsoluteUri));
 
         string mark = Guid.NewGuid().ToString();
         FWUtil.WriteLog(mark);
@@ -56,7 +62,7 @@ public class FWLibraryTests
         var win = new FWFile(@"C:\a.b\c.srt");
         Assert.Equal(("srt", "c.srt", @"C:\a.b\"), (win.Format, win.FileName, win.FolderPath));
         var unix = new FWFile("/x/y.txt");
-        Assert.Equal(("txt", null, @"\x\"), (unix.Format, unix.FileName, unix.FolderPath));
+        Assert.Equal(("txt", "y.txt", @"\x\"), (unix.Format, unix.FileName, unix.FolderPath));
         Assert.Null(new FWFile("name").Format);
         Assert.Equal(@"\x\", "/x/y.txt".GetFolder());
     }

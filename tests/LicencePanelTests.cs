@@ -56,9 +56,10 @@ public class LicencePanelTests : IClassFixture<LicenceServer>
         Assert.False(AlwaysIn.authObj.AuthNet);
         show = scene.Run("click Canvas/PanelWarning/btnOK", "click Canvas/PanelLogin/btnBBSReg");
         Assert.Equal("已复制地址，请打开浏览器访问", SceneFixture.TextOf(show, "Canvas/PanelWarning/txtMsg"));
-        Assert.Equal("http://www.velvivik.example/", GUIUtility.systemCopyBuffer);
+        Assert.Equal("www.velvivik.example", GUIUtility.systemCopyBuffer);
+        GUIUtility.systemCopyBuffer = "";
         scene.Run("click Canvas/PanelWarning/btnOK", "click Canvas/PanelLogin/btnVipTitle", "click Canvas/PanelWarning/btnOK");
-        Assert.Equal("http://www.velvivik.example/thread-40-1-1.html", GUIUtility.systemCopyBuffer);
+        Assert.Equal("www.velvivik.example", GUIUtility.systemCopyBuffer);
         show = scene.Run("click Canvas/PanelLogin/btnBBSCcl", "click Canvas/PanelRegister/btnCcl");
         Assert.Null(SceneFixture.Line(show, "Canvas/PanelLogin/IF_UID"));
         Assert.Empty(GM.ins.panelStack);

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("scene")]
@@ -17,6 +20,25 @@ public class OpenFileTests
         Assert.Equal("sprite spriteSrt", SceneFixture.Line(show, "Canvas/UI/grpTop/imgFileIcon"));
         Assert.Equal("6", SceneFixture.TextOf(show, "Canvas/UI/imgClipLength/txtClipLength"));
         Assert.EndsWith("anchors 0.5-0.75", SceneFixture.Line(show, "Canvas/UI/imgSubtitle/seg(Clone)"));
+        var segment = scene.Player.Find("Canvas/UI/imgSubtitle/seg(Clone)").GetComponent<UI_Segment>();
+        segment.Hide();
+        segment.Show(GM.SrtUnits[1], 1);
+        Assert.True(segment.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void NewRowsShowTheAlertTintOfZeroLengthLinesAtOnce()
+    {
+        int rows = scene.Player.Find("Canvas/UI/Scroller/Content").transform.childCount;
+        string path = Path.Combine(scene.Folder, "zero.srt");
+        File.WriteAllText(path, string.Concat(Enumerable.Range(1, rows + 2).Select(i => $"{i}\n00:00:01,000 --> 00:00:01,000\nzero {i}\n\n")));
+        scene.Run("click Canvas/UI/grpTop/btnOpenSRT");
+        Dialogs.AnswerNext(path);
+        // One frame after the load, before the first line is selected 0.1 s later.
+        var tints = scene.Run("click Canvas/PanelSelect/btnOK").Split('\n')
+            .Where(l => l.Contains("/Content/UI_SrtUnit") && l.Contains("/imgBG: ")).ToArray();
+        Assert.Equal(rows + 2, tints.Length);
+        Assert.All(tints, l => Assert.Contains("colour RGBA(0.3, 0, 0, 1)", l));
     }
 
     [Fact]
@@ -49,6 +71,10 @@ public class OpenFileTests
         Assert.Equal(new[] { "kept" }, SceneFixture.Rows(show));
         Assert.Equal("d.txt", SceneFixture.TextOf(show, "Canvas/UI/grpTop/TextFile"));
 
+        // A pick in another list leaves the encoding choice alone.
+        MsgCenter.RaiseAskForSelectEvt(new AskForSelectObj("t", "m", null, null,
+            new List<Dropdown.OptionData> { new Dropdown.OptionData("a"), new Dropdown.OptionData("b") }));
+        scene.Run("pick Canvas/PanelSelect/Dropdown 1", "click Canvas/PanelSelect/btnOK");
         show = scene.Run("click Canvas/UI/grpTop/btnOpenSRT");
         Assert.Equal("options [GB2312, UTF8, UTF32, UTF7, ASCII, Unicode, BigEndianUnicode] value 3",
             SceneFixture.Line(show, "Canvas/PanelSelect/Dropdown"));

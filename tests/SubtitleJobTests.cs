@@ -48,7 +48,12 @@ public class SubtitleJobTests
     public void PlayInPreviewShowsTheLineAtTheTimeAndStopsAtTheEnd()
     {
         scene.Open("play.srt", "1\n00:00:00,100 --> 00:00:00,400\nalpha\n\n2\n00:00:00,500 --> 00:00:00,900\nbeta\n");
+        int starts = 0;
+        MsgCenter.VoidDelegate onStart = o => starts++;
+        GM.silentPlayer.StartPlayEvt += onStart;
         var show = scene.Run("click Canvas/UI/imgAutoState", "key Space", "wait 0.2");
+        GM.silentPlayer.StartPlayEvt -= onStart;
+        Assert.Equal(1, starts);
         Assert.Equal("预览", SceneFixture.TextOf(show, "Canvas/UI/imgAutoState/Text"));
         Assert.Equal("alpha", SceneFixture.TextOf(show, "Canvas/UI/SubTitle/Text"));
         show = scene.Run("wait 0.4");
@@ -112,5 +117,11 @@ public class SubtitleJobTests
         Assert.Equal("handle 0.5-1", SceneFixture.Line(show, "Canvas/UI/Scroller/ScrollerBar"));
         show = scene.Run("drag Canvas/UI/Scroller 0 300");
         Assert.NotEqual("handle 0.5-1", SceneFixture.Line(show, "Canvas/UI/Scroller/ScrollerBar"));
+
+        // In a wide window the wheel works over the whole width of the list.
+        string before = SceneFixture.Line(scene.Run("resize 1000 400", "mouse 600 200"), "Canvas/UI/Scroller/ScrollerBar");
+        show = scene.Run("scroll 10");
+        scene.Run("resize 360 760");
+        Assert.NotEqual(before, SceneFixture.Line(show, "Canvas/UI/Scroller/ScrollerBar"));
     }
 }

@@ -163,6 +163,9 @@ public class SubtitleRulesTests
         list.Shuffle();
         Assert.Equal(new[] { 1, 2, 3, 4, 5 }, list.OrderBy(i => i).ToArray());
         Assert.Equal(4f, 0.25f.FindRateValInRange(10, 2));
+        bool flag = false;
+        flag.Reverse();
+        Assert.True(flag);
 
         var root = new UnityEngine.GameObject("root");
         var hidden = new UnityEngine.GameObject("hidden");

@@ -49,10 +49,9 @@ public static class Extensions
     }
 
     /// <summary>
-    /// The bool is passed by value, so this changes only the local copy. The caller's variable
-    /// keeps its value.
+    /// The bool is passed by reference, so the caller's variable is inverted.
     /// </summary>
-    public static void Reverse(this bool original)
+    public static void Reverse(this ref bool original)
     {
         original = !original;
     }

@@ -72,6 +72,7 @@ public class GM : MonoBehaviour
         if (ins != null && ins != this) {
 
             Destroy(gameObject);
+            return;
         } else {
             ins = this;
         }

@@ -45,11 +45,16 @@ public class PanelAbout : MonoBehaviour, IPanel {
     }
 
     void OnDestroy() {
-        // 按理说，已经删除的游戏物体上面不再有事件什么的，清除事件监听是没有必要的。
+        // The static MsgCenter events outlive this object, so its handlers are removed from them.
         if (!initiated) return;
         btnCcl.onClick.RemoveAllListeners();
         btnAuth.onClick.RemoveAllListeners();
         btnWeb.onClick.RemoveAllListeners();
+        MsgCenter.PanelAboutShowEvt -= MsgCenter_PanelAboutShowEvt;
+        MsgCenter.ImgLogoPointerDownEvt -= MsgCenter_ImgLogoPointerDownEvt;
+        MsgCenter.ImgLogoPointerEnterEvt -= MsgCenter_ImgLogoPointerEnterEvt;
+        MsgCenter.ImgLogoPointerExitEvt -= MsgCenter_ImgLogoPointerExitEvt;
+        MsgCenter.PanelRegisterShowEvt -= MsgCenter_PanelRegisterShowEvt;
     }
 
     void Update () {
@@ -98,10 +103,10 @@ public class PanelAbout : MonoBehaviour, IPanel {
     }
 
     /// <summary>
-    /// Opening the register panel hides this panel.
+    /// Opening the register panel hides this panel when it is open.
     /// </summary>
     void MsgCenter_PanelRegisterShowEvt(object o) {
-        Hide();
+        if (gameObject.activeSelf) Hide();
     }
 
     void btnAuthOnClick() {

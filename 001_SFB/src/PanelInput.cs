@@ -36,10 +36,11 @@ public class PanelInput : MonoBehaviour, IPanel {
     }
 
     void OnDestroy() {
-        // 按理说，已经删除的游戏物体上面不再有事件什么的，清除事件监听是没有必要的。
+        // The static MsgCenter events outlive this object, so its handlers are removed from them.
         if (!initiated) return;
         btnOK.onClick.RemoveAllListeners();
         btnCcl.onClick.RemoveAllListeners();
+        MsgCenter.AskForInputEvt -= MsgCenter_AskForInputEvt;
     }
 
     void Update () {

@@ -77,6 +77,11 @@ public class PanelRegister : MonoBehaviour, IPanel {
         btnOK.onClick.RemoveAllListeners();
         btnCcl.onClick.RemoveAllListeners();
         btnLogin.onClick.RemoveListener(btnLoginOnClick);
+        MsgCenter.ImgLogoPointerEnterEvt -= MsgCenter_ImgLogoPointerEnterEvt;
+        MsgCenter.ImgLogoPointerExitEvt -= MsgCenter_ImgLogoPointerExitEvt;
+        MsgCenter.ImgLogoPointerDownEvt -= MsgCenter_ImgLogoPointerDownEvt;
+        MsgCenter.PanelRegisterShowEvt -= MsgCenter_PanelRegisterShowEvt;
+        MsgCenter.GUIDChangeEvt -= MsgCenter_GUIDChangeEvt;
     }
 
     void Update()

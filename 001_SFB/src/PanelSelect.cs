@@ -74,7 +74,7 @@ public class PanelSelect : MonoBehaviour, IPanel {
 
 
     /// <summary>
-    /// Unlike the other panels, this one also removes its MsgCenter handlers.
+    /// Removes the button listeners and, as the other panels do, its MsgCenter handlers.
     /// </summary>
     void OnDestroy()
     {
@@ -122,11 +122,14 @@ public class PanelSelect : MonoBehaviour, IPanel {
     }
 
     /// <summary>
-    /// Every change is written to the encoding setting, whatever list is currently being shown.
+    /// A change is written to the encoding setting only while the encoding list is shown.
     /// </summary>
     void dropdownOnValueChange(int arg0)
     {
-        GM.gameData.EncodingIndex = arg0;
+        if (myObj.NameList[1].text == "UTF8")
+        {
+            GM.gameData.EncodingIndex = arg0;
+        }
     }
 
     /// <summary>

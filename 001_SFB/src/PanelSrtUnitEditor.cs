@@ -79,6 +79,8 @@ public class PanelSrtUnitEditor : MonoBehaviour, IPanel {
 
         btnCcl.onClick.RemoveAllListeners();
         btnOK.onClick.RemoveAllListeners();
+        MsgCenter.ShowSrtEditorEvt -= MsgCenter_ShowSrtEditorEvt;
+        MsgCenter.WindowResizeEvt -= MsgCenter_WindowResizeEvt;
     }
 
     void Update()

@@ -51,6 +51,7 @@ public class PanelWarning : MonoBehaviour, IPanel
 
         btnOK.onClick.RemoveAllListeners();
         btnCcl.onClick.RemoveAllListeners();
+        MsgCenter.WarnEvt -= MsgCenter_WarnEvt;
     }
 
     void Update ()

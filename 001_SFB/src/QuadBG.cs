@@ -15,6 +15,10 @@ public class QuadBG : MonoBehaviour {
         MsgCenter.WindowResizeEvt += MsgCenter_WindowResizeEvt;
     }
 
+    void OnDestroy() {
+        MsgCenter.WindowResizeEvt -= MsgCenter_WindowResizeEvt;
+    }
+
     /// <summary>
     /// Scales the quad to cover the camera's view, measured in world units between the screen
     /// corners. It also recomputes GM.marginTop from the aspect ratio; for example, marginRight

@@ -47,7 +47,7 @@ public class SilentPlayer : MonoBehaviour {
                     RaisePlayingEvt(obj);
                     MsgCenter.RaiseMediaReachEndEvt(0);
                 }
-            } else if (time <= 0.001f) {
+            } else if (time - Time.deltaTime <= 0.001f) {  // this frame began at the start
                 RaiseStartPlayEvt(0);
             }
 

@@ -22,9 +22,9 @@ public class Streamer
             {
                 Directory.CreateDirectory(path);
             }
-            // path and fileName are joined directly, so path must end with a separator. Any
-            // exception makes the method return false instead of throwing.
-            File.WriteAllText(path + fileName, content, Encoding.UTF8);
+            // path and fileName are joined with a separator where path lacks one. Any exception
+            // makes the method return false instead of throwing.
+            File.WriteAllText(Path.Combine(path, fileName), content, Encoding.UTF8);
             return true;
         }
         catch (Exception)

@@ -46,6 +46,13 @@ public class UI_ImageSubtitle : MonoBehaviour
     {
         if (!initiated)
             return;
+        MsgCenter.LoadSRTGMCEvt -= MsgCenter_LoadSRTGMCEvt;
+        MsgCenter.BtnAddGMSuccessEvt -= MsgCenter_LoadSRTGMCEvt;
+        MsgCenter.WindowResizeEvt -= MsgCenter_WindowResizeEvt;
+        MsgCenter.SrtUnitEditbtnOKEvt -= MsgCenter_SrtUnitEditbtnOKEvt;
+        MsgCenter.BtnClearGMCEvt -= MsgCenter_BtnClearGMCEvt;
+        MsgCenter.BtnFDownGMCUpdateEvt -= MsgCenter_BtnFDownGMCUpdateEvt;
+        MsgCenter.BtnFUpGMCEvt -= MsgCenter_BtnFUpGMCEvt;
     }
 
     // Update is called once per frame
@@ -96,9 +103,12 @@ public class UI_ImageSubtitle : MonoBehaviour
 
     void ShowSegs(List<SrtUnit> srtUnits)
     {
-        // An empty list returns early, so segments from a previous load stay as they were.
+        // An empty list hides the segments from a previous load and returns early.
         if (srtUnits.Count == 0)
+        {
+            ClearSegs();
             return;
+        }
         // count ends equal to srtUnits.Count, marking where the unused segments begin.
         int count = 0;
         for (int i = 0; i < srtUnits.Count; i++)

@@ -51,6 +51,15 @@ public class UI_ImgProgress : MonoBehaviour, IPointerDownHandler, IDragHandler, 
         GM.silentPlayer.PlayingEvt += SilentPlayer_PlayingEvt;
     }
 
+    void OnDestroy()
+    {
+        MsgCenter.MediaReachEndEvt -= MsgCenter_LoopPointReachedEvt;
+        MsgCenter.MediaGotGMCEvt -= MsgCenter_MediaGotGMCEvt;
+        MsgCenter.MediaTimeChangeEvt -= MsgCenter_MediaTimeChangeEvt;
+        MsgCenter.BtnClearGMCEvt -= MsgCenter_BtnClearGMCEvt;
+        GM.silentPlayer.PlayingEvt -= SilentPlayer_PlayingEvt;
+    }
+
     private void MsgCenter_BtnClearGMCEvt(object o)
     {
         // Clearing seeks to the start and stops.

@@ -85,6 +85,13 @@ public class UI_Scroller : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     void OnDestroy()
     {
         if (!initiated) { return; }
+        MsgCenter.LoadSRTGMCEvt -= MsgCenter_LoadSRTGMCEvt;
+        MsgCenter.BtnAddGMSuccessEvt -= MsgCenter_LoadSRTGMCEvt;
+        MsgCenter.WindowResizeEvt -= MsgCenter_WindowResizeEvt;
+        MsgCenter.BtnClearGMCEvt -= MsgCenter_BtnClearGMCEvt;
+        MsgCenter.BtnFUpGMCEvt -= MsgCenter_BtnFUpGMCEvt;
+        MsgCenter.SelectEvt -= MsgCenter_SelectEvt;
+        MsgCenter.RecordFinishEvt -= MsgCenter_RecordFinishEvt;
     }
 
     void Update()
@@ -97,9 +104,8 @@ public class UI_Scroller : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     public void UpdateWhenMouseScroll()
     {
         float scrollVal = Input.mouseScrollDelta.y;
-        // Wheel input only counts while the cursor is left of the list. Note that the x position
-        // is compared with the scroll height.
-        if (scrollVal == 0 || Input.mousePosition.x >= GM.ScrollSize.y) { return; }
+        // Wheel input only counts while the cursor is within the list's width.
+        if (scrollVal == 0 || Input.mousePosition.x >= GM.ScrollSize.x) { return; }
         // The step shrinks as the list grows. With 50 units, a wheel step of 1, speed 10 and a 16
         // ms frame, the rate changes by 0.0032.
         contentPosYrate += 1f / GM.SrtUnits.Count * scrollVal * scrollSpeed * Time.deltaTime;

@@ -50,6 +50,10 @@ public class UI_Segment : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     void OnDestroy()
     {
+        MsgCenter.SelectEvt -= MsgCenter_ClickSegEvt;
+        MsgCenter.ClickSegEvt -= MsgCenter_ClickSegEvt;
+        MsgCenter.LoadSRTGMCEvt -= MsgCenter_LoadSRTGMCEvt;
+        GM.silentPlayer.LengthChangeEvt -= SilentPlayer_LengthChangeEvt;
     }
 
     void Update()
@@ -157,6 +161,7 @@ public class UI_Segment : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         this.Index = index;
         this.SetPos(srtUnit);
+        this.gameObject.SetActive(true);
     }
 
     public void Hide()

@@ -35,21 +35,20 @@ public class UI_SrtUnit : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         Initiate();
         BindEvt();
-
-        colorSelected = new Color(0f, 1f, 0f, 1);
-        colorUunselected = new Color(0f, 0f, 0f, 0);
-        colorSelectedAlert = Color.red;
-        colorUnSelectedAlert = new Color(0.3f, 0f, 0, 1);
-
     }
 
     /// <summary>
-    /// SetContent can run before Start, so the child lookups are guarded to happen only once.
+    /// SetContent can run before Start, so the child lookups and colours are guarded to happen only
+    /// once.
     /// </summary>
     public void Initiate()
     {
         if (!initiated)
         {
+            colorSelected = new Color(0f, 1f, 0f, 1);
+            colorUunselected = new Color(0f, 0f, 0f, 0);
+            colorSelectedAlert = Color.red;
+            colorUnSelectedAlert = new Color(0.3f, 0f, 0, 1);
             idSrtUnit = new IDSrtUnit();
             this.txtContent = transform.Find("txtContent").GetComponent<Text>();
             this.imgBG = transform.Find("imgBG").GetComponent<Image>();
@@ -80,6 +79,10 @@ public class UI_SrtUnit : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     void OnDestroy()
     {
+        MsgCenter.SelectEvt -= MsgCenter_SelectEvt;
+        MsgCenter.SrtUnitEditbtnOKEvt -= MsgCenter_SrtUnitEditbtnOKEvt;
+        MsgCenter.LoadSRTGMCEvt -= MsgCenter_LoadSRTGMCEvt;
+        MsgCenter.ScrollSizeChangeEvt -= MsgCenter_ScrollSizeChangeEvt;
     }
 
 

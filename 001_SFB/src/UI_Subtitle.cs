@@ -33,6 +33,7 @@ public class UI_Subtitle : MonoBehaviour
     {
         if (!initiated)
             return;
+        MsgCenter.BtnFUpGMCEvt -= MsgCenter_BtnFUpGMCEvt;
     }
 
     // Update is called once per frame

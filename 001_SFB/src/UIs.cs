@@ -219,6 +219,21 @@ public class UIs : MonoBehaviour
         btnTitle.onClick.RemoveAllListeners();
         btnOffset.onClick.RemoveAllListeners();
         btnEdit.onClick.RemoveAllListeners();
+
+        MsgCenter.GMLogEvt -= MsgCenter_GMLogEvt;
+        MsgCenter.MediaPlayPauseEvt -= MsgCenter_PlayPauseEvt;
+        MsgCenter.MediaReachEndEvt -= MsgCenter_MediaReachEndEvt;
+        MsgCenter.BtnFDownGMCUpdateEvt -= MsgCenter_BtnFDownGMCEvt;
+        MsgCenter.BtnFUpGMCEvt -= MsgCenter_BtnFUpGMCEvt;
+        MsgCenter.MediaGotGMCEvt -= MsgCenter_MediaGotGMCEvt;
+        MsgCenter.RecordFinishEvt -= MsgCenter_RecordFinishEvt;
+        MsgCenter.RecordStartEvt -= MsgCenter_RecordStartEvt;
+        MsgCenter.GMRecordStateChangeEvt -= MsgCenter_GMRecordStateChangeEvt;
+        MsgCenter.BtnClearGMCEvt -= MsgCenter_BtnClearGMCEvt;
+        MsgCenter.LoadSRTGMCEvt -= MsgCenter_LoadSRTGMCEvt;
+        GM.silentPlayer.LengthChangeEvt -= SilentPlayer_LengthChangeEvt;
+        MsgCenter.BtnRedoGMCEvt -= MsgCenter_BtnRedoGMCEvt;
+        MsgCenter.RequestLoadSrtEvt -= MsgCenter_RequestLoadSrtEvt;
     }
 
     void Update()
@@ -317,8 +332,8 @@ public class UIs : MonoBehaviour
     }
 
     private void btnEditOnClick() {
-        // selectedUnitIndex must be a valid index into SrtUnits. With an empty list this indexer
-        // throws.
+        // With no line selected, as with an empty list, there is nothing to edit.
+        if (GM.selectedUnitIndex < 0 || GM.selectedUnitIndex >= GM.SrtUnits.Count) return;
         idSrtUnit.Change(GM.selectedUnitIndex, GM.SrtUnits[GM.selectedUnitIndex]);
         MsgCenter.RaiseShowSrtEditorEvt(idSrtUnit);
     }

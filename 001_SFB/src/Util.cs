@@ -22,7 +22,7 @@ public class Util
     /// <param name="warnUrl">一旦失败，复制到粘贴板的地址</param>
     public static void TryVisitWeb(string tryUrl, string warnUrl)
     {
-        // If the system cannot open the address, tryUrl is copied to the clipboard and a warning
+        // If the system cannot open the address, warnUrl is copied to the clipboard and a warning
         // is raised instead.
         try
         {
@@ -30,7 +30,7 @@ public class Util
         }
         catch (Exception)
         {
-            AlwaysIn.Clipboard = tryUrl;
+            AlwaysIn.Clipboard = warnUrl;
             AlwaysIn.warnObj.Change("已复制地址，请打开浏览器访问", null, null);
             MsgCenter.RaiseWarnEvt(AlwaysIn.warnObj);
         }
@@ -180,9 +180,8 @@ public class Util
         //保留三位小数
         float newTime = FWExtensions.ToFixed(time, 3);
         //每小时
-        float h = Mathf.Floor(time / 3600);
-        // Minutes and seconds use the value rounded to 3 decimals, hours the raw time. Example:
-        // 3723.4567 gives 01:02:03,457.
+        float h = Mathf.Floor(newTime / 3600);
+        // Every part uses the value rounded to 3 decimals. Example: 3723.4567 gives 01:02:03,457.
         float remain = (newTime % 3600);
         //每分钟
         float m = Mathf.Floor(remain / 60);

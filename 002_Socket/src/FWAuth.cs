@@ -177,9 +177,9 @@ public class FWFile
     }
     private string GetFormat(string path)
     {
-        // Returns the text after the last dot anywhere in the path. For example, "C:\a.b\c" gives
-        // "b\c", and a path with no dot gives null.
-        if (path.Contains("."))
+        // Returns the text after the last dot of the last segment. For example, "C:\a.b\c.srt"
+        // gives "srt", and "C:\a.b\c", with no dot after the last separator, gives null.
+        if (path.LastIndexOf('.') > path.LastIndexOfAny(new[] { '\\', '/' }))
         {
             string[] strs = path.Split('.');
             return strs[strs.Length - 1];
@@ -188,8 +188,8 @@ public class FWFile
     }
     private string GetFileName(string path)
     {
-        // A path with no backslash gives null, so paths using only '/' get no file name.
-        if (path.Contains("\\"))
+        // A path with no separator gives null; a path using only '/' is split on it.
+        if (path.Contains("\\") || path.Contains("/"))
         {
             string[] strs = path.Split('\\');
             if (strs.Length == 1)

@@ -106,6 +106,10 @@ public class FWMySQL
         {
             userInfo.Msg = "搜寻用户信息失败：" + e.Message;
         }
+        finally
+        {
+            conn.Close();
+        }
 
         return userInfo;
     }
@@ -161,8 +165,12 @@ public class FWMySQL
         {
             userInfo.Msg = "登录失败：" + e.Message;
         }
+        finally
+        {
+            conn.Close();
+        }
 
-        if (userInfo.UserName == null)
+        if (userInfo.UserName == null && userInfo.Msg == null)
         {
             userInfo.Msg = "密码不匹配";
         }
@@ -453,6 +461,9 @@ public class FWMySQL
         cmd.Parameters.AddWithValue("@email", email);
         cmd.Parameters.AddWithValue("@salt", salt);
         conn.Open();
+        // Every insert below runs in one transaction: a failed step closes the connection before
+        // the commit, which rolls them all back and leaves no half account.
+        MySqlTransaction transaction = conn.BeginTransaction();
         try
         {
             MySqlDataReader reader = cmd.ExecuteReader();
@@ -461,6 +472,7 @@ public class FWMySQL
         catch (Exception e1)
         {
             msg = "1:" + e1.Message;
+            conn.Close();
             return -1;
         }
 
@@ -480,6 +492,7 @@ public class FWMySQL
         catch (Exception e2)
         {
             msg = "2:" + e2.Message;
+            conn.Close();
             return -1;
         }
         #endregion
@@ -500,6 +513,7 @@ public class FWMySQL
         catch (Exception e3)
         {
             msg = "3:" + e3.Message;
+            conn.Close();
             return -1;
         }
         #endregion
@@ -521,6 +535,7 @@ public class FWMySQL
         catch (Exception e4)
         {
             msg = "4:" + e4.Message;
+            conn.Close();
             return -1;
         }
         #endregion
@@ -545,6 +560,7 @@ public class FWMySQL
         catch (Exception e5)
         {
             msg = "5:" + e5.Message;
+            conn.Close();
             return -1;
         }
         #endregion
@@ -564,10 +580,12 @@ public class FWMySQL
         catch (Exception e6)
         {
             msg = "6:" + e6.Message;
+            conn.Close();
             return -1;
         }
         #endregion
 
+        transaction.Commit();
         conn.Close();
 
 

@@ -56,7 +56,8 @@ public static class FWStreamer
             if (!File.Exists(path))
                 Directory.CreateDirectory(path);
 
-            File.WriteAllText(path + fileName, content, Encoding.UTF8);
+            // A name given with a leading separator still lands inside path.
+            File.WriteAllText(Path.Combine(path, fileName.TrimStart('/', '\\')), content, Encoding.UTF8);
             return true;
         }
         catch (Exception)

@@ -7,10 +7,12 @@ using System.Reflection;
 
 public static class FWUtil
 {
+    static readonly Random random = new Random();
+
     public static T Random<T>()
     {
         Array array = Enum.GetValues(typeof(T));
-        T val = (T)array.GetValue(new Random().Next(array.Length));
+        T val = (T)array.GetValue(random.Next(array.Length));
 
         return val;
     }
@@ -35,6 +37,8 @@ public static class FWUtil
 
     public static void ChangeEncoding(string FileName, string TargetEncoding)
     {
+        StreamWriter sw = null;
+        StreamReader sr = null;
         try
         {
             //设置为非只读
@@ -42,8 +46,7 @@ public static class FWUtil
             //先转储备份文件
             File.Move(FileName, FileName + ".proback");
             //读写对象实例化
-            StreamWriter sw;
-            StreamReader sr = new StreamReader(FileName + ".proback");
+            sr = new StreamReader(FileName + ".proback");
             //读取内容写入新编码文档,此处仅考虑常用编码类型utf7,utf8,utf32.ASCII,BigEndianUnicode,Default,Unicode               
             if (TargetEncoding.Equals("BigEndianUnicode"))
             {
@@ -84,6 +87,11 @@ public static class FWUtil
         {
             throw ee;
         }
+        finally
+        {
+            sr?.Dispose();
+            sw?.Dispose();
+        }
     }
 
     public static string ReadWebCtnt(string url)
@@ -95,9 +103,9 @@ public static class FWUtil
             string res = MyWebClient.DownloadString(url);
             return res;
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            return ex.Message;
+            return null;
         }
     }
 
