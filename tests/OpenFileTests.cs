@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine.UI;
 using Xunit;
@@ -30,12 +29,9 @@ public class OpenFileTests
     public void NewRowsShowTheAlertTintOfZeroLengthLinesAtOnce()
     {
         int rows = scene.Player.Find("Canvas/UI/Scroller/Content").transform.childCount;
-        string path = Path.Combine(scene.Folder, "zero.srt");
-        File.WriteAllText(path, string.Concat(Enumerable.Range(1, rows + 2).Select(i => $"{i}\n00:00:01,000 --> 00:00:01,000\nzero {i}\n\n")));
-        scene.Run("click Canvas/UI/grpTop/btnOpenSRT");
-        Dialogs.AnswerNext(path);
+        string zero = string.Concat(Enumerable.Range(1, rows + 2).Select(i => $"{i}\n00:00:01,000 --> 00:00:01,000\nzero {i}\n\n"));
         // One frame after the load, before the first line is selected 0.1 s later.
-        var tints = scene.Run("click Canvas/PanelSelect/btnOK").Split('\n')
+        var tints = scene.Open("zero.srt", zero, settle: false).Split('\n')
             .Where(l => l.Contains("/Content/UI_SrtUnit") && l.Contains("/imgBG: ")).ToArray();
         Assert.Equal(rows + 2, tints.Length);
         Assert.All(tints, l => Assert.Contains("colour RGBA(0.3, 0, 0, 1)", l));

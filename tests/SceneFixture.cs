@@ -45,14 +45,15 @@ public class SceneFixture
         }
     }
 
-    /// <summary>Opens a file made for the test through the encoding choice and the file dialog.</summary>
-    public string Open(string name, string content, int encoding = 1)
+    /// <summary>Opens a file made for the test through the encoding choice and the file dialog;
+    /// without settle, what shows one frame after the load.</summary>
+    public string Open(string name, string content, int encoding = 1, bool settle = true)
     {
         string path = Path.Combine(Folder, name);
         File.WriteAllText(path, content, new System.Text.UTF8Encoding(false));
         Run("click Canvas/UI/grpTop/btnOpenSRT", "pick Canvas/PanelSelect/Dropdown " + encoding);
         Dialogs.AnswerNext(path);
-        return Run("click Canvas/PanelSelect/btnOK", "wait 0.3");
+        return settle ? Run("click Canvas/PanelSelect/btnOK", "wait 0.3") : Run("click Canvas/PanelSelect/btnOK");
     }
 
     /// <summary>Twelve short lines in a text file: more than the list's view holds. As on Windows, a
