@@ -9,9 +9,9 @@ public class AudioWave : MonoBehaviour {
     public AudioClip clip;
 
     RectTransform myRect;
-    Color c0;
+    Color clearColor;
     void Start () {
-        c0 = new Color(0, 0, 0, 0);
+        clearColor = new Color(0, 0, 0, 0);
         img = GetComponent<Image>();
         myRect = GetComponent<RectTransform>();
         int x = (int)((myRect.anchorMax.x- myRect.anchorMin.x)* Screen.width);
@@ -48,7 +48,7 @@ public class AudioWave : MonoBehaviour {
         {
             for (int y = 0; y < height; y++)
             {
-                tex.SetPixel(x, y, c0);
+                tex.SetPixel(x, y, clearColor);
             }
         }
         //paint spectrum

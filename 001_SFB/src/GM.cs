@@ -180,10 +180,10 @@ public class GM : MonoBehaviour
 
         // Three AudioSource components are needed on this object, in this order, and they replace
         // any inspector assignments.
-        var  ass = GetComponents<AudioSource>();
-        asDee = ass[0];
-        asLaser = ass[1];
-        asAuto = ass[2];
+        var audioSources = GetComponents<AudioSource>();
+        asDee = audioSources[0];
+        asLaser = audioSources[1];
+        asAuto = audioSources[2];
 
 
         CurSrtPath = string.Empty;
@@ -280,7 +280,7 @@ public class GM : MonoBehaviour
     private void MsgCenter_BtnAddEditSuccessEvt(object o) {
         SrtUnit aa = o as SrtUnit;
         SrtUnits.Add(aa);
-        MsgCenter.RaiseBtnAddGMCEvt(SrtUnits);
+        MsgCenter.RaiseBtnAddGMSuccessEvt(SrtUnits);
     }
 
     private void MsgCenter_SrtUnitEditbtnOKEvt(object o) {

@@ -41,10 +41,10 @@ public static class MsgCenter {
     }
     public static event VoidDelegate MediaUpdateTimeEvt;
 
-    public static void RaiseVideoProgressChangeToStopEvt (float newRate) { if (ProgressChangeToStopEvt == null) return; ProgressChangeToStopEvt (newRate); }
+    public static void RaiseProgressChangeToStopEvt (float newRate) { if (ProgressChangeToStopEvt == null) return; ProgressChangeToStopEvt (newRate); }
     public static event VoidDelegate ProgressChangeToStopEvt;
 
-    public static void RaiseVideoProgressChangeToPlayEvt (float newRate) { if (ProgressChangeToPlayEvt == null) return; ProgressChangeToPlayEvt (newRate); }
+    public static void RaiseProgressChangeToPlayEvt (float newRate) { if (ProgressChangeToPlayEvt == null) return; ProgressChangeToPlayEvt (newRate); }
     public static event VoidDelegate ProgressChangeToPlayEvt;
 
     public static void RaiseMediaPlayPauseEvt(MediaPlayPause state) {
@@ -110,11 +110,7 @@ public static class MsgCenter {
     public static void RaiseBtnAddEditSuccessEvt(SrtUnit srtUnit) { if (BtnAddEditSuccessEvt == null) return; BtnAddEditSuccessEvt(srtUnit); }
     public static event VoidDelegate BtnAddEditSuccessEvt;
 
-    /// <summary>
-    /// This raises BtnAddGMSuccessEvt, not an event named after the method, so subscribe to
-    /// BtnAddGMSuccessEvt to receive it.
-    /// </summary>
-    public static void RaiseBtnAddGMCEvt(List<SrtUnit> srtUnits) { if (BtnAddGMSuccessEvt == null) return; BtnAddGMSuccessEvt(srtUnits); }
+    public static void RaiseBtnAddGMSuccessEvt(List<SrtUnit> srtUnits) { if (BtnAddGMSuccessEvt == null) return; BtnAddGMSuccessEvt(srtUnits); }
     public static event VoidDelegate BtnAddGMSuccessEvt;
 
     public static void RaiseClickSegEvt(int index) { if (ClickSegEvt == null) return; ClickSegEvt(index); }

@@ -25,12 +25,12 @@ public class QuadBG : MonoBehaviour {
     /// 0.02 at 1920x1080 gives 0.02 * 1.778 ≈ 0.0356.
     /// </summary>
     void MsgCenter_WindowResizeEvt(object o) {
-        Vector3 bottomLeft = new Vector3(0f, Screen.height);
+        Vector3 topLeft = new Vector3(0f, Screen.height);
         Vector3 topRight = new Vector3(Screen.width, Screen.height);
-        Vector3 topLeft = new Vector3(Screen.width, 0);
-        Vector3 p1 = Camera.main.ScreenToWorldPoint(bottomLeft);
+        Vector3 bottomRight = new Vector3(Screen.width, 0);
+        Vector3 p1 = Camera.main.ScreenToWorldPoint(topLeft);
         Vector3 p2 = Camera.main.ScreenToWorldPoint(topRight);
-        Vector3 p3 = Camera.main.ScreenToWorldPoint(topLeft);
+        Vector3 p3 = Camera.main.ScreenToWorldPoint(bottomRight);
         float w = (p2 - p1).x.Abs();
         float h = (p2 - p3).y.Abs();
 

@@ -43,7 +43,7 @@ public class UI_ImgProgress : MonoBehaviour, IPointerDownHandler, IDragHandler, 
 
     void BindEvents()
     {
-        MsgCenter.MediaReachEndEvt += MsgCenter_LoopPointReachedEvt;
+        MsgCenter.MediaReachEndEvt += MsgCenter_MediaReachEndEvt;
         MsgCenter.MediaGotGMCEvt += MsgCenter_MediaGotGMCEvt;
         MsgCenter.MediaTimeChangeEvt += MsgCenter_MediaTimeChangeEvt;
         MsgCenter.BtnClearGMCEvt += MsgCenter_BtnClearGMCEvt;
@@ -53,7 +53,7 @@ public class UI_ImgProgress : MonoBehaviour, IPointerDownHandler, IDragHandler, 
 
     void OnDestroy()
     {
-        MsgCenter.MediaReachEndEvt -= MsgCenter_LoopPointReachedEvt;
+        MsgCenter.MediaReachEndEvt -= MsgCenter_MediaReachEndEvt;
         MsgCenter.MediaGotGMCEvt -= MsgCenter_MediaGotGMCEvt;
         MsgCenter.MediaTimeChangeEvt -= MsgCenter_MediaTimeChangeEvt;
         MsgCenter.BtnClearGMCEvt -= MsgCenter_BtnClearGMCEvt;
@@ -63,7 +63,7 @@ public class UI_ImgProgress : MonoBehaviour, IPointerDownHandler, IDragHandler, 
     private void MsgCenter_BtnClearGMCEvt(object o)
     {
         // Clearing seeks to the start and stops.
-        MsgCenter.RaiseVideoProgressChangeToStopEvt(0f);
+        MsgCenter.RaiseProgressChangeToStopEvt(0f);
     }
 
     private void MsgCenter_MediaTimeChangeEvt(object o)
@@ -77,7 +77,7 @@ public class UI_ImgProgress : MonoBehaviour, IPointerDownHandler, IDragHandler, 
         ResetProgresses();
     }
 
-    private void MsgCenter_LoopPointReachedEvt(object o)
+    private void MsgCenter_MediaReachEndEvt(object o)
     {
         ResetProgresses();
     }
@@ -101,7 +101,7 @@ public class UI_ImgProgress : MonoBehaviour, IPointerDownHandler, IDragHandler, 
         var rate = (eventData.position.x - Screen.width * leftAnchorX) / (Screen.width * widthRate);
         // Clamped because drags may leave the bar.
         rate = rate > 1 ? 1 : rate < 0 ? 0 : rate;
-        MsgCenter.RaiseVideoProgressChangeToStopEvt(rate);
+        MsgCenter.RaiseProgressChangeToStopEvt(rate);
     }
 
     /// <summary>

@@ -11,11 +11,11 @@ public class UI_Scroller : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     RectTransform Content;
     RectTransform myRect;
-    RectTransform tempUnitRect;
-    UI_SrtUnit tempLateUiSrtUnit;
+    RectTransform templateUnitRect;
+    UI_SrtUnit templateUiSrtUnit;
     UI_ScrollerBar myBar;
 
-    float curLowesetUnitPosY;
+    float curLowestUnitPosY;
     float dfltAchrMax;
     float dfltAchrMin;
     float uiSrtUnitHeight;
@@ -51,7 +51,7 @@ public class UI_Scroller : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
         // The template child is used to clone new rows and to read the starting row position. It
         // is hidden afterwards.
-        tempLateUiSrtUnit = Content.Find("UI_SrtUnit").GetComponent<UI_SrtUnit>();
+        templateUiSrtUnit = Content.Find("UI_SrtUnit").GetComponent<UI_SrtUnit>();
         myBar = transform.Find("ScrollerBar").GetComponent<UI_ScrollerBar>();
         myBar.myScroller = this;
         myRect = GetComponent<RectTransform>();
@@ -59,9 +59,9 @@ public class UI_Scroller : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
         RefreshSize();
 
-        tempUnitRect = tempLateUiSrtUnit.GetComponent<RectTransform>();
-        curLowesetUnitPosY = tempUnitRect.localPosition.y;
-        tempLateUiSrtUnit.gameObject.SetActive(false);
+        templateUnitRect = templateUiSrtUnit.GetComponent<RectTransform>();
+        curLowestUnitPosY = templateUnitRect.localPosition.y;
+        templateUiSrtUnit.gameObject.SetActive(false);
         // With a full-length handle, the bar shows no scroll range until a file is loaded.
         barLengthRateShouldBe = 1f;
         GetBarHighLowPoints();
@@ -194,12 +194,12 @@ public class UI_Scroller : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         // A new row is placed one row height below the last row in the list, which may be a hidden
         // leftover.
-        curLowesetUnitPosY = uI_SrtUnits[uI_SrtUnits.Count - 1].transform.localPosition.y;
-        var g = Instantiate(tempLateUiSrtUnit.gameObject, Content);
+        curLowestUnitPosY = uI_SrtUnits[uI_SrtUnits.Count - 1].transform.localPosition.y;
+        var g = Instantiate(templateUiSrtUnit.gameObject, Content);
         UI_SrtUnit uI_SrtUnit = g.GetComponent<UI_SrtUnit>();
         RectTransform rect = g.GetComponent<RectTransform>();
-        curLowesetUnitPosY -= uiSrtUnitHeight;
-        rect.localPosition = rect.localPosition.With(null, curLowesetUnitPosY, null);
+        curLowestUnitPosY -= uiSrtUnitHeight;
+        rect.localPosition = rect.localPosition.With(null, curLowestUnitPosY, null);
         uI_SrtUnits.Add(uI_SrtUnit);
         uI_SrtUnit.Show(srtUnit, index);
     }
@@ -208,10 +208,10 @@ public class UI_Scroller : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         // The bar's screen extent comes from the scroller's vertical anchors: the low point is the
         // bottom anchor and the high point is the top anchor.
-        float t = Screen.height * myRect.anchorMin.y;//低点s
-        float y = Screen.height * (1 - myRect.anchorMax.y);//高点s
-        barHighestPoint = Screen.height - y;
-        barLowestPoint = t;
+        float lowPoint = Screen.height * myRect.anchorMin.y;//低点s
+        float gapAboveHighPoint = Screen.height * (1 - myRect.anchorMax.y);//高点s
+        barHighestPoint = Screen.height - gapAboveHighPoint;
+        barLowestPoint = lowPoint;
     }
 
     void PositionBarHandler(float rate)

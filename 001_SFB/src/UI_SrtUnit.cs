@@ -18,7 +18,7 @@ public class UI_SrtUnit : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     public SrtSelect mySele;
 
     private Color colorSelected;
-    private Color colorUunselected;
+    private Color colorUnselected;
     
     private Color colorSelectedAlert;
     private Color colorUnSelectedAlert;
@@ -46,7 +46,7 @@ public class UI_SrtUnit : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         if (!initiated)
         {
             colorSelected = new Color(0f, 1f, 0f, 1);
-            colorUunselected = new Color(0f, 0f, 0f, 0);
+            colorUnselected = new Color(0f, 0f, 0f, 0);
             colorSelectedAlert = Color.red;
             colorUnSelectedAlert = new Color(0.3f, 0f, 0, 1);
             idSrtUnit = new IDSrtUnit();
@@ -188,7 +188,7 @@ public class UI_SrtUnit : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
             case SrtSelect.unselected:
                 txtContent.color = Color.white;
                 // An entry that is not normal keeps its alert tint even when unselected.
-                imgBG.color = mySrtUnit.IsNormal ? colorUunselected : colorUnSelectedAlert;
+                imgBG.color = mySrtUnit.IsNormal ? colorUnselected : colorUnSelectedAlert;
                 break;
             case SrtSelect.selected:
                 txtContent.color = Color.black;

@@ -149,7 +149,7 @@ public class UIs : MonoBehaviour
         MsgCenter.GMLogEvt += MsgCenter_GMLogEvt;
         MsgCenter.MediaPlayPauseEvt += MsgCenter_PlayPauseEvt;
         MsgCenter.MediaReachEndEvt += MsgCenter_MediaReachEndEvt;
-        MsgCenter.BtnFDownGMCUpdateEvt += MsgCenter_BtnFDownGMCEvt;
+        MsgCenter.BtnFDownGMCUpdateEvt += MsgCenter_BtnFDownGMCUpdateEvt;
         MsgCenter.BtnFUpGMCEvt += MsgCenter_BtnFUpGMCEvt;
 
         MsgCenter.MediaGotGMCEvt += MsgCenter_MediaGotGMCEvt;
@@ -223,7 +223,7 @@ public class UIs : MonoBehaviour
         MsgCenter.GMLogEvt -= MsgCenter_GMLogEvt;
         MsgCenter.MediaPlayPauseEvt -= MsgCenter_PlayPauseEvt;
         MsgCenter.MediaReachEndEvt -= MsgCenter_MediaReachEndEvt;
-        MsgCenter.BtnFDownGMCUpdateEvt -= MsgCenter_BtnFDownGMCEvt;
+        MsgCenter.BtnFDownGMCUpdateEvt -= MsgCenter_BtnFDownGMCUpdateEvt;
         MsgCenter.BtnFUpGMCEvt -= MsgCenter_BtnFUpGMCEvt;
         MsgCenter.MediaGotGMCEvt -= MsgCenter_MediaGotGMCEvt;
         MsgCenter.RecordFinishEvt -= MsgCenter_RecordFinishEvt;
@@ -449,7 +449,7 @@ public class UIs : MonoBehaviour
         this.uI_Subtitle.gameObject.SetActive(false);
     }
 
-    private void MsgCenter_BtnFDownGMCEvt(object o)
+    private void MsgCenter_BtnFDownGMCUpdateEvt(object o)
     {
         isWiggle = true;
         canWiggle = true;

@@ -340,8 +340,8 @@ public class Util
             {
                 // Lines keep a trailing '\r' from CRLF files. Int32.TryParse allows trailing
                 // whitespace, so "1\r" still parses.
-                bool temp = Int32.TryParse(lines[i - 1], out _);//检查字幕序号是否正常
-                if (lines[i].Contains(" --> ") && temp)//检查时间坐标是否正常并读出
+                bool orderIsNumber = Int32.TryParse(lines[i - 1], out _);//检查字幕序号是否正常
+                if (lines[i].Contains(" --> ") && orderIsNumber)//检查时间坐标是否正常并读出
                 {
                     Int32.TryParse(lines[i - 1], out int order);
                     string[] times = lines[i].Split(new string[] { " --> " }, StringSplitOptions.None);

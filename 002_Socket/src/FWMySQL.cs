@@ -733,9 +733,9 @@ public class FWMySQL
         Regex emailReg = new Regex(@".+@(.+\..+)");
 
         var emailMatch = emailReg.Match(email);
-        var isVaid = emailMatch.Success;
+        var isValid = emailMatch.Success;
 
-        if (!isVaid)
+        if (!isValid)
         {
             msg = "不正确的邮箱地址";
             return false;
