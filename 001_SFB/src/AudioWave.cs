@@ -14,12 +14,8 @@ public class AudioWave : MonoBehaviour {
         clearColor = new Color(0, 0, 0, 0);
         img = GetComponent<Image>();
         myRect = GetComponent<RectTransform>();
-        int x = (int)((myRect.anchorMax.x- myRect.anchorMin.x)* Screen.width);
-        int y = (int)((myRect.anchorMax.y - myRect.anchorMin.y) * Screen.height);
-        x = x!=0?x: (int)myRect.sizeDelta.x;
-        y = y != 0 ? y : (int)myRect.sizeDelta.y;
 
-        // The texture is always 3000 by 50, whatever the rect size works out to.
+        // The texture is always 3000 by 50, whatever the rect size.
         Texture2D tex = PaintWaveformSpectrum(clip, 1f, 3000, 50, Color.white);
         img.overrideSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
     }
@@ -56,7 +52,7 @@ public class AudioWave : MonoBehaviour {
         {
             // The amplitude is scaled by 0.75 of the height and drawn mirrored above and below the
             // centre row.
-            for (int y = 0; y <= waveform[x] * ((float)height * .75f); y++)
+            for (int y = 0; y <= waveform[x] * (height * .75f); y++)
             {
                 tex.SetPixel(x, (height / 2) + y, col);
                 tex.SetPixel(x, (height / 2) - y, col);

@@ -45,7 +45,7 @@ public static class Extensions
 
     public static float ToPercentage(this int original, int Whole)
     {
-        return ((float)original / (float)Whole);
+        return ((float)original / Whole);
     }
 
     /// <summary>

@@ -278,8 +278,7 @@ public class GM : MonoBehaviour
     }
 
     private void MsgCenter_BtnAddEditSuccessEvt(object o) {
-        SrtUnit aa = o as SrtUnit;
-        SrtUnits.Add(aa);
+        SrtUnits.Add(o as SrtUnit);
         MsgCenter.RaiseBtnAddGMSuccessEvt(SrtUnits);
     }
 
@@ -500,7 +499,7 @@ public class GM : MonoBehaviour
             if ((selectedUnitIndex - 1) >= 0) {
                 selectedUnitIndex--;
             } else {
-                selectedUnitIndex = selectedUnitIndex = SrtUnits.Count - 1;
+                selectedUnitIndex = SrtUnits.Count - 1;
             }
         } else {
             selectedUnitIndex = -1;

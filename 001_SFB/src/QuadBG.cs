@@ -34,11 +34,9 @@ public class QuadBG : MonoBehaviour {
         float w = (p2 - p1).x.Abs();
         float h = (p2 - p3).y.Abs();
 
-        var aspect = (float)Screen.width / (float)Screen.height;
+        var aspect = (float)Screen.width / Screen.height;
         GM.marginTop = GM.marginRight * aspect;
 
-        float finalW = w;
-        float finalH = h;
-        transform.localScale = transform.localScale.With(x:finalW, y:finalH);
+        transform.localScale = transform.localScale.With(x:w, y:h);
     }
 }

@@ -132,8 +132,7 @@ public class UI_ImgProgress : MonoBehaviour, IPointerDownHandler, IDragHandler, 
     {
         if (pointerHovering)
         {
-            float rate = 0;
-            rate = (Input.mousePosition.x - Screen.width * leftAnchorX) / (Screen.width * widthRate);
+            float rate = (Input.mousePosition.x - Screen.width * leftAnchorX) / (Screen.width * widthRate);
             rate = rate > 1 ? 1 : rate < 0 ? 0 : rate;
             imgWhiteBar.fillAmount = rate;
         }

@@ -171,23 +171,21 @@ public class UIs : MonoBehaviour
 
     private IEnumerator StartPasteContent() {
         yield return new WaitForSeconds(0.2f);
-        string content0 = "欢迎使用 VelviVik-欢乐字幕生成器";
-        string content1 = "本软件可以导入分行的txt文件";
-        string content2 = "操作以后导出标准化的srt文件";
+        string[] contents = new string[] {
+            "欢迎使用 VelviVik-欢乐字幕生成器",
+            "本软件可以导入分行的txt文件",
+            "操作以后导出标准化的srt文件",
 
-        string content3 = "请尝试按住下方F按钮（或键盘F键）";
-        string content4 = "它将记录持续按下的时间";
-        string content5 = "并应用于当前选中的这一句字幕";
-        string content6 = "若您点击【导出】按钮";
-        string content7 = "可以保存一个srt文件到指定目录";
-        string content8 = "srt格式的文件可以导入到AE或PR";
-        string content9 = "如此，快捷高效地帮您制作字幕";
+            "请尝试按住下方F按钮（或键盘F键）",
+            "它将记录持续按下的时间",
+            "并应用于当前选中的这一句字幕",
+            "若您点击【导出】按钮",
+            "可以保存一个srt文件到指定目录",
+            "srt格式的文件可以导入到AE或PR",
+            "如此，快捷高效地帮您制作字幕",
 
-        string content10 = "还等什么呢亲";
-        string content11 = "快动手尝试一下吧~";
-        string[] contents = new string[] { content0, content1, content2,
-            content3, content4, content5, content6, content7, content8, content9,
-            content10,content11
+            "还等什么呢亲",
+            "快动手尝试一下吧~"
         };
         string con = "";
         for (int i = 0; i < contents.Length; i++) {

@@ -440,8 +440,7 @@ public class Util
         // '.' in this pattern matches any character. Tags are returned in file order.
         foreach (Match item in new Regex(@"\[\d{2}:\d{2}(.\d{2})?\]").Matches(timeCodes))
         {
-            float time = FloatFromTimeCodeLrc(item.Value);
-            result.Add(time);
+            result.Add(FloatFromTimeCodeLrc(item.Value));
         }
         return result;
     }

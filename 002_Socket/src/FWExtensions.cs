@@ -8,7 +8,7 @@ public static class FWExtensions
     /// </summary>
     public static float ToFixed(this float value, int digits)
     {
-        return (float)Math.Round((double)value, digits, MidpointRounding.AwayFromZero);
+        return (float)Math.Round(value, digits, MidpointRounding.AwayFromZero);
     }
 
     public static string OnlyDigitAndLetter(this string str)

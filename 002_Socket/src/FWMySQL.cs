@@ -61,7 +61,7 @@ public class FWMySQL
         string hashString;
         using (MD5 md5 = MD5.Create())
         {
-            hashString = string.Join("", md5.ComputeHash(Encoding.UTF8.GetBytes(input)).Select(ba => ((byte)ba).ToString("x2")));
+            hashString = string.Join("", md5.ComputeHash(Encoding.UTF8.GetBytes(input)).Select(ba => ba.ToString("x2")));
         }
         return hashString;
     }

@@ -28,9 +28,7 @@ public static class FWStreamer
             {
                 string json = File.ReadAllText(path, Encoding.UTF8);
 
-                T temp = JsonConvert.DeserializeObject<T>(json);
-
-                return temp;
+                return JsonConvert.DeserializeObject<T>(json);
             }
             catch (Exception)
             {
@@ -73,17 +71,10 @@ public static class FWStreamer
     /// <returns></returns>
     public static string ReadFileFromPath(string filePath, Encoding encoding)
     {
-        bool flag = File.Exists(filePath);
-        string result;
-        if (!flag)
+        if (!File.Exists(filePath))
         {
-            result = "";
+            return "";
         }
-        else
-        {
-            string contentStr = File.ReadAllText(filePath, encoding);
-            result = contentStr;
-        }
-        return result;
+        return File.ReadAllText(filePath, encoding);
     }
 }

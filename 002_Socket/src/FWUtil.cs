@@ -12,9 +12,7 @@ public static class FWUtil
     public static T Random<T>()
     {
         Array array = Enum.GetValues(typeof(T));
-        T val = (T)array.GetValue(random.Next(array.Length));
-
-        return val;
+        return (T)array.GetValue(random.Next(array.Length));
     }
 
     /// <summary>
@@ -28,11 +26,8 @@ public static class FWUtil
     /// <returns></returns>
     public static float Linear(float f, float minF, float maxF, float minOut, float maxOut)
     {
-        float res = 0;
         float r = (f - minF) / (maxF - minF);
-        res = r * (maxOut - minOut) + minOut;
-
-        return res;
+        return r * (maxOut - minOut) + minOut;
     }
 
     public static void ChangeEncoding(string FileName, string TargetEncoding)
@@ -100,8 +95,7 @@ public static class FWUtil
         {
             WebClient MyWebClient = new WebClient();
             //获取服务器数据 
-            string res = MyWebClient.DownloadString(url);
-            return res;
+            return MyWebClient.DownloadString(url);
         }
         catch (Exception)
         {
@@ -131,8 +125,6 @@ public static class FWUtil
         string ssStr = curTime.Second >= 10 ? curTime.Second.ToString() : "0" + curTime.Second.ToString();
         string yearStr = curTime.Year.ToString();
 
-        string str = yearStr + monStr + dayStr + HourStr + mStr + ssStr;
-
-        return str;
+        return yearStr + monStr + dayStr + HourStr + mStr + ssStr;
     }
 }
